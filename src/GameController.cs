@@ -8,7 +8,8 @@ public class GameController : MonoBehaviour
     {
         Idle,
         Win,
-        Fail
+        Fail,
+        Strategy
     }
 
     public GameState gameState;
