@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects)
+            foreach (GameObject go in sceneObjects.ToArray())
             {
                 MarkDestroyed(go);
             }
