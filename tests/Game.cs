@@ -21,6 +21,7 @@ public abstract class Game : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        Assert.DoesNotContain("Exception:", Printed);
     }
 
     protected string Printed => output.ToString();
