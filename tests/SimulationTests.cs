@@ -46,6 +46,7 @@ public class SimulationTests : Game
         Assert.Contains("Striker(Clone) is going to pass the ball to Passer(Clone)", Printed);
         Assert.Contains("Phantom(Clone) is going to pass the ball to Goal", Printed);
         Assert.Contains("GOAL!", Printed);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "HitEffect(Clone)"), t => Assert.Equal(0f, t.eulerAngles.z, 1));
         Assert.NotNull(GameObject.Find("CongratulationParticleL(Clone)"));
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "Win sound 4");
         Assert.Equal(Pawn.PawnState.Prepare, Defender.state);
