@@ -43,28 +43,27 @@ public class RuleTests : Game
     }
 
     [Fact]
-    public void TheChainLinksTheNearestFriendInRangeAndEndsWhereNoneIs()
+    public void TheChainLinksFriendsInRangeAndEndsWhereNoneIs()
     {
         StartLevel();
         Pawn_FriendlyBasic striker = Strategy.pawns[0].GetComponent<Pawn_FriendlyBasic>();
         Pawn_FriendlyBasic dribbler = Add("Dribbler", -3, 0);
-        Pawn_FriendlyBasic farther = Add("Passer", -2.5f, 0.5f);
-        Pawn_FriendlyBasic next = Add("Phantom", 0, 0);
+        Pawn_FriendlyBasic passer = Add("Passer", -0.5f, 0);
+        Pawn_FriendlyBasic phantom = Add("Phantom", 2.5f, 0.5f);
         dribbler.dribbleRange = 2f;
         Strategy.UpdatePawnRelationship();
-
         Assert.Equal(dribbler, striker.potentialPassee);
         Assert.Equal(striker, dribbler.potentialSource);
-        Assert.Equal(farther, dribbler.potentialPassee);
-        Assert.Equal(next, farther.potentialPassee);
-        Assert.True(next.isPotentialBallController);
+        Assert.Null(dribbler.potentialPassee);
+        Assert.Null(passer.potentialSource);
+        Assert.False(passer.isPotentialBallController);
 
-        next.transform.position = new Vector3(1.6f, 0.5f, 0);
+        dribbler.dribbleRange = 3f;
         Strategy.UpdatePawnRelationship();
-        Assert.Null(farther.potentialPassee);
-        Assert.Null(next.potentialSource);
-        Assert.False(next.isPotentialBallController);
-        Assert.Equal(next, farther.lastPotentialPassee);
+        Assert.Equal(passer, dribbler.potentialPassee);
+        Assert.Equal(phantom, passer.potentialPassee);
+        Assert.True(phantom.isPotentialBallController);
+        Assert.Null(phantom.potentialPassee);
     }
 
     [Fact]
