@@ -27,7 +27,7 @@ public static class Commands
         {
             if (!Execute(words))
             {
-                Console.WriteLine("Unknown or unavailable command: " + line.Trim() + " (" + Help + ")");
+                Console.WriteLine("Unknown or unavailable here: " + line.Trim());
             }
         }
         catch (Exception e)

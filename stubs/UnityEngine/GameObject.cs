@@ -113,8 +113,6 @@ namespace UnityEngine
             return default;
         }
 
-        public bool CompareTag(string value) => tag == value;
-
         static IEnumerable<GameObject> ActiveSceneObjects() => Engine.sceneObjects.ToArray().Where(g => g && g.activeInHierarchy);
 
         public static GameObject Find(string name) => ActiveSceneObjects().FirstOrDefault(g => g.name == name);
@@ -160,8 +158,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     /// <summary>

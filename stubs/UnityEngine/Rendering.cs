@@ -16,6 +16,7 @@ namespace UnityEngine
     {
         public Material sharedMaterial;
         public int sortingOrder;
+        Material ownMaterial;
 
         /// <summary>
         /// Reading it gives this renderer its own copy of the shared material.
@@ -24,9 +25,10 @@ namespace UnityEngine
         {
             get
             {
-                if (sharedMaterial != null && !sharedMaterial.name.EndsWith("(Instance)"))
+                if (sharedMaterial != null && sharedMaterial != ownMaterial)
                 {
-                    sharedMaterial = new Material { color = sharedMaterial.color, name = sharedMaterial.name + " (Instance)" };
+                    ownMaterial = new Material { color = sharedMaterial.color, name = sharedMaterial.name + " (Instance)" };
+                    sharedMaterial = ownMaterial;
                 }
                 return sharedMaterial;
             }
@@ -104,11 +106,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
         }
     }
 }
