@@ -12,7 +12,6 @@ namespace DG.Tweening
         internal float duration;
         internal float elapsed;
         internal Action<float> apply;
-        internal bool complete;
     }
 
     public class Tweener : Tween
