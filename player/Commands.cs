@@ -61,10 +61,11 @@ public static class Commands
                 levels.PlayButtonSFX(click);
                 levels.Level(w[1]);
                 return true;
-            case "next" when strategy != null:
+            case "next" when strategy != null && VisualNovelController.Instance.storyPanel.activeSelf:
                 VisualNovelController.Instance.NextLine();
                 return true;
-            case "choose" when strategy != null && w.Length == 2 && int.TryParse(w[1], out int option):
+            case "choose" when strategy != null && w.Length == 2 && int.TryParse(w[1], out int option)
+                && option >= 0 && option < VisualNovelController.Instance.optionSlots.Length && VisualNovelController.Instance.optionSlots[option].activeInHierarchy:
                 VisualNovelController.Instance.ChooseOption(option);
                 return true;
             case "card" when Index(w, 2, out int card, strategy != null ? UIController.Instance.pawndrags.Count : 0):
