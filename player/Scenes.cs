@@ -100,9 +100,9 @@ public static class Scenes
         goalArea.GetComponent<CircleCollider2D>().radius = 1.5f;
 
         GameObject waypoints = Assets.Node("Waypoints", null);
-        Assets.Node("Waypoint 0", waypoints.transform).transform.position = new Vector3(-3, -3, 0);
-        Assets.Node("Waypoint 1", waypoints.transform).transform.position = new Vector3(1, -3, 0);
-        Pawn_HostileBasic defender = Hostile("Defender", new Vector2(-1, -3)).AddComponent<Pawn_HostileBasic>();
+        Assets.Node("Waypoint 0", waypoints.transform).transform.position = new Vector3(-3, -3.5f, 0);
+        Assets.Node("Waypoint 1", waypoints.transform).transform.position = new Vector3(1, -3.5f, 0);
+        Pawn_HostileBasic defender = Hostile("Defender", new Vector2(-1, -3.5f)).AddComponent<Pawn_HostileBasic>();
         defender.speed = 1.5f;
         defender.alert_range = 3f;
         defender.threat_range = 1.5f;

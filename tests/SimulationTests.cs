@@ -60,9 +60,17 @@ public class SimulationTests : Game
     public void TheDefenderPatrolsThenCapturesTheBall()
     {
         StartLevel();
-        Run("place 0 -3.5 -2.5", "play");
+        Transform waypoints = GameObject.Find("Waypoints").transform;
+        Run("play");
+        Assert.True(Until(() => Vector2.Distance(Defender.transform.position, waypoints.GetChild(0).position) < 0.1f, 3));
+        Assert.Equal(Pawn.PawnState.Idle, Defender.state);
+        Run("wait 1.5");
+        Assert.True(Defender.transform.position.x > waypoints.GetChild(0).position.x + 0.2f);
+
+        StartLevel();
+        Run("place 0 -3.5 -2.8", "play");
         Assert.True(Until(() => Defender.state == Pawn.PawnState.Alert));
-        Assert.True(Defender.transform.position.x < -1);
+        Assert.True(Until(() => Defender.state == Pawn.PawnState.Threat));
         Assert.True(Until(() => GameController.Instance.gameState == GameController.GameState.Fail));
         Assert.Equal(Defender, Ball.ballController);
         Assert.Contains("FAIL!", Printed);
