@@ -99,15 +99,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<Object, Object>());
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
-
+            var source = (GameObject)(Object)original;
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyHierarchy(source, map);
             foreach (var pair in map)
@@ -131,7 +123,7 @@ namespace UnityEngine
             {
                 Engine.Wake(root);
             }
-            return original is GameObject ? (T)(Object)root : (T)map[original];
+            return (T)(Object)root;
         }
 
         static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
