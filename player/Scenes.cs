@@ -182,7 +182,7 @@ public static class Scenes
         ui.cinematicMask = Assets.UINode("CinematicMask", canvas, 0, 0).transform;
         Assets.UINode("Top", ui.cinematicMask, 0, 480, typeof(Image)).transform.localScale = new Vector3(1, 0, 1);
         Assets.UINode("Bottom", ui.cinematicMask, 0, -480, typeof(Image)).transform.localScale = new Vector3(1, 0, 1);
-        Assets.UINode("Info", canvas, -960, -540);
+        Assets.UINode("Info", canvas, 0, 0);
         GameObject anchor = Assets.UINode("Anchor_FloatingDialog", canvas, 360, 300);
         ((RectTransform)anchor.transform).sizeDelta = new Vector2(600, 200);
         ui.floatingDialog = Assets.UINode("FloatingDialog", canvas, 2820, 300).transform;

@@ -126,6 +126,7 @@ public class LevelTests : Game
         PawnInfoView striker = PawnAt(0).infoView.GetComponent<PawnInfoView>();
         Vector2 screen = Camera.main.WorldToScreenPoint(PawnAt(0).transform.position);
         Assert.Equal(screen - new Vector2(960, 540), ((RectTransform)striker.transform).anchoredPosition);
+        Assert.Equal((Vector3)screen, striker.transform.position);
         Assert.True(striker.chargeSlider.gameObject.activeSelf);
         Assert.True(striker.chargeSlider.GetComponent<Slider>().value > 0);
         Assert.Equal(Vector3.zero, PawnAt(1).infoView.GetComponent<PawnInfoView>().stateIcon.Find("Focus").localScale);
