@@ -54,5 +54,7 @@ public abstract class Game : IDisposable
 
     protected static StrategyController Strategy => StrategyController.Instance;
 
+    protected static Pawn_FriendlyBasic PawnAt(int index) => Strategy.pawns[index].GetComponent<Pawn_FriendlyBasic>();
+
     protected static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 }

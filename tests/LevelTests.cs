@@ -7,8 +7,6 @@ using Xunit;
 
 public class LevelTests : Game
 {
-    static Pawn_FriendlyBasic PawnAt(int index) => Strategy.pawns[index].GetComponent<Pawn_FriendlyBasic>();
-
     static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
     [Fact]

@@ -46,7 +46,7 @@ public class RuleTests : Game
     public void TheChainLinksFriendsInRangeAndEndsWhereNoneIs()
     {
         StartLevel();
-        Pawn_FriendlyBasic striker = Strategy.pawns[0].GetComponent<Pawn_FriendlyBasic>();
+        Pawn_FriendlyBasic striker = PawnAt(0);
         Pawn_FriendlyBasic dribbler = Add("Dribbler", -3, 0);
         Pawn_FriendlyBasic passer = Add("Passer", -0.5f, 0);
         Pawn_FriendlyBasic phantom = Add("Phantom", 2.5f, 0.5f);
@@ -99,7 +99,7 @@ public class RuleTests : Game
     public void HostileCaptureRules()
     {
         StartLevel();
-        Pawn_HostileBasic defender = GameObject.Find("Defender").GetComponent<Pawn_HostileBasic>();
+        Pawn_HostileBasic defender = Find<Pawn_HostileBasic>("Defender");
         Pawn_HostileBasic second = Object.Instantiate(defender.gameObject, new Vector3(4, 3, 0), Quaternion.identity).GetComponent<Pawn_HostileBasic>();
         Run("wait 0.1");
         defender.state = second.state = Pawn.PawnState.Idle;
@@ -135,7 +135,7 @@ public class RuleTests : Game
     {
         StartLevel();
         Pawn_FriendlyBasic pawn = Add("Passer", -5.5f, 2.3f);
-        Pawn_HostileBasic defender = GameObject.Find("Defender").GetComponent<Pawn_HostileBasic>();
+        Pawn_HostileBasic defender = Find<Pawn_HostileBasic>("Defender");
         Football ball = Object.FindObjectOfType<Football>();
         Run("wait 0.1");
         pawn.state = Pawn.PawnState.Threat;

@@ -8,8 +8,6 @@ using Xunit;
 
 public class SimulationTests : Game
 {
-    static Pawn_FriendlyBasic PawnAt(int index) => Strategy.pawns[index].GetComponent<Pawn_FriendlyBasic>();
-
     static Football Ball => GameObject.FindGameObjectWithTag("Ball").GetComponent<Football>();
 
     static Pawn_HostileBasic Defender => Find<Pawn_HostileBasic>("Defender");
