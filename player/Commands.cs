@@ -68,10 +68,10 @@ public static class Commands
                 && option >= 0 && option < VisualNovelController.Instance.optionSlots.Length && VisualNovelController.Instance.optionSlots[option].activeInHierarchy:
                 VisualNovelController.Instance.ChooseOption(option);
                 return true;
-            case "card" when Index(w, 2, out int card, strategy != null ? UIController.Instance.pawndrags.Count : 0):
+            case "card" when Index(w, 2, out int card, Cards(strategy)):
                 UIController.Instance.pawndrags[card].GetComponent<PawnDragView>().OnClick();
                 return true;
-            case "place" when Index(w, 4, out int placed, strategy != null ? UIController.Instance.pawndrags.Count : 0) && Point(w, out Vector3 to):
+            case "place" when Index(w, 4, out int placed, Cards(strategy)) && Point(w, out Vector3 to):
                 PawnDragView view = UIController.Instance.pawndrags[placed].GetComponent<PawnDragView>();
                 Input.mousePosition = Camera.main.WorldToScreenPoint(to);
                 view.OnBeginDrag();
@@ -92,13 +92,13 @@ public static class Commands
             case "focus" when Index(w, 2, out int focused, strategy != null ? strategy.pawns.Count : 0):
                 InfoView(strategy, focused).OnClick();
                 return true;
-            case "remove" when strategy != null:
+            case "remove" when strategy != null && UIController.Instance.removeButton.activeSelf:
                 strategy.RemoveFocalPawn();
                 return true;
-            case "play" when strategy != null:
+            case "play" when strategy != null && UIController.Instance.playButton.activeSelf:
                 strategy.SimulationStart();
                 return true;
-            case "pause" when strategy != null:
+            case "pause" when strategy != null && UIController.Instance.pauseButton.activeSelf:
                 strategy.SimulationPause();
                 return true;
             case "reset" when strategy != null:
@@ -109,6 +109,14 @@ public static class Commands
                 return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// The number of cards the user can click: none while the card list is hidden.
+    /// </summary>
+    static int Cards(StrategyController strategy)
+    {
+        return strategy != null && UIController.Instance.pawnDragList.gameObject.activeInHierarchy ? UIController.Instance.pawndrags.Count : 0;
     }
 
     static PawnInfoView InfoView(StrategyController strategy, int index)

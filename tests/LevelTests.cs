@@ -90,6 +90,9 @@ public class LevelTests : Game
         Run("focus 1", "focus 1");
         Assert.Null(Strategy.focalPawn);
         Assert.False(UIController.Instance.removeButton.activeSelf);
+        Run("focus 0", "remove", "pause");
+        Assert.Equal(3, Strategy.pawns.Count);
+        Assert.Equal(1f, Time.timeScale);
         Run("focus 2");
         Assert.True(UIController.Instance.removeButton.activeSelf);
         Assert.NotNull(PawnAt(2).visualRange.Find("ShootRange").GetComponent<MeshFilter>().mesh);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -148,7 +149,9 @@ public class SimulationTests : Game
     public void PauseFreezesEverythingAndPlayResumes()
     {
         PlaceWinningChain();
-        Run("wait 1.5", "pause");
+        Run("wait 1.5", "play", "place 0 -4 0", "card 0", "pause");
+        Assert.Equal(3, Regex.Matches(Printed, "Unknown or unavailable here").Count);
+        Assert.Equal(4, Strategy.pawns.Count);
         Vector3 ball = Ball.transform.position;
         Vector3 defender = Defender.transform.position;
         Pawn.PawnState[] states = Strategy.pawns.Select(p => p.GetComponent<Pawn>().state).ToArray();
