@@ -203,7 +203,7 @@ public static class Scenes
         Transform stats = Assets.UINode("Stats", ui.pawnInfo, 0, 0).transform;
         foreach (string stat in new[] { "Name", "Shoot", "Charge", "Desc" })
         {
-            Assets.UINode("Text", Assets.UINode(stat, stats, 0, 0).transform, 0, 0, typeof(TextMeshProUGUI)).name = "Text";
+            Assets.UINode("Text", Assets.UINode(stat, stats, 0, 0).transform, 0, 0, typeof(TextMeshProUGUI));
         }
         ui.pawnInfo.gameObject.SetActive(false);
     }
