@@ -6,16 +6,12 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public class Tween
+    public class Tweener
     {
         internal UnityEngine.Object target;
         internal float duration;
         internal float elapsed;
         internal Action<float> apply;
-    }
-
-    public class Tweener : Tween
-    {
     }
 
     /// <summary>
@@ -24,7 +20,7 @@ namespace DG.Tweening
     internal class TweenDriver : MonoBehaviour
     {
         static TweenDriver instance;
-        readonly List<Tween> tweens = new List<Tween>();
+        readonly List<Tweener> tweens = new List<Tweener>();
 
         internal static Tweener Add<T>(UnityEngine.Object target, T from, T to, float duration, Func<T, T, float, T> lerp, Action<T> set)
         {
@@ -41,7 +37,7 @@ namespace DG.Tweening
 
         void Update()
         {
-            foreach (Tween tween in tweens.ToArray())
+            foreach (Tweener tween in tweens.ToArray())
             {
                 if (!tween.target)
                 {
