@@ -27,7 +27,7 @@ public class PhantomBall : Ability
         // from the spawn point.
         float cos = Mathf.Cos(Mathf.PI * 0.25f);
         float sin = Mathf.Sin(Mathf.PI * 0.25f);
-        Vector3 targetPos = new Vector2(dir.x * cos - dir.y * sin, dir.x * sin + dir.y * cos) * dis + phantom1.transform.position;
+        Vector3 targetPos = (Vector3)(new Vector2(dir.x * cos - dir.y * sin, dir.x * sin + dir.y * cos) * dis) + phantom1.transform.position;
         phantom1.MoveTo(targetPos);
         // Released straight away so the phantom does not count as held by any pawn.
         phantom1.OnReleaseControl();
@@ -38,7 +38,7 @@ public class PhantomBall : Ability
         // gives about (707, -707).
         cos = Mathf.Cos(-Mathf.PI * 0.25f);
         sin = Mathf.Sin(-Mathf.PI * 0.25f);
-        targetPos = new Vector2(dir.x * cos - dir.y * sin, dir.x * sin + dir.y * cos) * dis + phantom2.transform.position;
+        targetPos = (Vector3)(new Vector2(dir.x * cos - dir.y * sin, dir.x * sin + dir.y * cos) * dis) + phantom2.transform.position;
         phantom2.MoveTo(targetPos);
         phantom2.OnReleaseControl();
 
