@@ -40,6 +40,7 @@ public class CameraController : MonoBehaviour
         {
             stop = true;
             StopCoroutine(IZoomOut);
+            IZoomOut = null;
         }
         if (IZoomIn != null)
         {
@@ -79,6 +80,7 @@ public class CameraController : MonoBehaviour
         {
             stop = true;
             StopCoroutine(IZoomIn);
+            IZoomIn = null;
         }
         if (IZoomOut != null)
         {

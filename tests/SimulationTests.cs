@@ -182,6 +182,15 @@ public class SimulationTests : Game
         Assert.True(Until(() => Time.timeScale == 1f, 5));
         Assert.Contains("Camera shake: ShakePlus", Printed);
         Assert.True(Until(() => cam.orthographicSize == 5f, 3));
+
+        CameraController zoom = cam.GetComponent<CameraController>();
+        zoom.ZoomOut(3);
+        Run("wait 0.5");
+        zoom.ZoomIn(0.1f);
+        Assert.True(Until(() => cam.orthographicSize == 3.5f, 2));
+        zoom.ZoomOut(3);
+        Run("wait 0.1");
+        Assert.True(cam.orthographicSize < 5f);
     }
 
     [Fact]
