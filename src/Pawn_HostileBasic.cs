@@ -70,13 +70,15 @@ public class Pawn_HostileBasic : Pawn
             // A zero alert range turns off alerting even when the ball is in range.
             if (alert_range > 0f && !hasActed)
             {
-                // Stops patrolling on alert, but iPetrol is not cleared, so patrolling does not
-                // start again on a later return to Idle.
+                // Stops patrolling on alert and clears iPetrol, so patrolling starts again on a
+                // later return to Idle.
                 if (iPetrol != null)
 				{
                     StopCoroutine(iPetrol);
+                    iPetrol = null;
 				}
                 state = PawnState.Alert;
+                return;
             }
         }
         if (canPetrol)
@@ -402,7 +404,8 @@ public class Pawn_HostileBasic : Pawn
             {
                 increasement *= -1;
             }
-            index += increasement;
+            // Clamped so a single waypoint keeps index 0.
+            index = Mathf.Clamp(index + increasement, 0, waypointGroup.transform.childCount - 1);
             currentIndex = index;
             // Pauses one second at each waypoint.
             yield return new WaitForSeconds(1f);

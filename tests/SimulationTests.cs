@@ -67,6 +67,16 @@ public class SimulationTests : Game
         Assert.True(Defender.transform.position.x > waypoints.GetChild(0).position.x + 0.2f);
 
         StartLevel();
+        waypoints = GameObject.Find("Waypoints").transform;
+        Defender.state = Pawn.PawnState.Idle;
+        Run("wait 0.5");
+        Ball.transform.position = Defender.transform.position + new Vector3(1.2f, 0, 0);
+        Assert.True(Until(() => Defender.state == Pawn.PawnState.Threat));
+        Ball.transform.position = new Vector3(-6, 4, 0);
+        Assert.True(Until(() => Defender.state == Pawn.PawnState.Idle));
+        Assert.True(Until(() => Vector2.Distance(Defender.transform.position, waypoints.GetChild(1).position) < 0.1f, 8));
+
+        StartLevel();
         Run("place 0 -3.5 -2.8", "play");
         Assert.True(Until(() => Defender.state == Pawn.PawnState.Alert));
         Assert.True(Until(() => Defender.state == Pawn.PawnState.Threat));
