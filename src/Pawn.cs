@@ -426,8 +426,8 @@ public class Pawn : MonoBehaviour
                         }
                         return target.gameObject.GetComponent<Pawn>();
                     }
-                // Starts from the first candidate even if it is a gate; a gate stays chosen only
-                // when no nearer non-gate exists.
+                // Starts from the first candidate even if it is a gate; any non-gate replaces a
+                // gate, so a gate stays chosen only when no non-gate exists.
                 case PawnSearchMode.PawnFirst:
                     {
                         for (int i = 0; i < listOfFriendlyPawn.Count; i++)
@@ -435,7 +435,7 @@ public class Pawn : MonoBehaviour
                             if (!listOfFriendlyPawn[i].gameObject.GetComponent<Pawn>().isGate)
                             {
                                 float d2 = Vector2.Distance(this.transform.position, listOfFriendlyPawn[i].transform.position);
-                                if (d2 < d1)
+                                if (d2 < d1 || target.gameObject.GetComponent<Pawn>().isGate)
                                 {
                                     target = listOfFriendlyPawn[i];
                                     d1 = d2;
@@ -555,7 +555,7 @@ public class Pawn : MonoBehaviour
                             if (!listOfFriendlyPawn[i].gameObject.GetComponent<Pawn>().isGate)
                             {
                                 float d2 = Vector2.Distance(this.transform.position, listOfFriendlyPawn[i].transform.position);
-                                if (d2 > d1)
+                                if (d2 > d1 || target.gameObject.GetComponent<Pawn>().isGate)
                                 {
                                     target = listOfFriendlyPawn[i];
                                     d1 = d2;

@@ -329,10 +329,9 @@ public class Pawn_FriendlyBasic : Pawn
             // so the first search happens at once.
             if (searchTimer <= 0)
             {
-                // NearestMixed is used here regardless of defaultSearchMode, while PassBall and
-                // OnShootAnimStart search with defaultSearchMode, so the aimed target and the
-                // actual kick target can differ.
-                Pawn p = this.NearestFriendlyPawn(PawnSearchMode.NearestMixed);
+                // Searches with defaultSearchMode, as PassBall and OnShootAnimStart do, so the
+                // aimed target and the actual kick target agree.
+                Pawn p = this.NearestFriendlyPawn(defaultSearchMode);
 
 
                 if (p != null)
@@ -716,8 +715,8 @@ public class Pawn_FriendlyBasic : Pawn
 
                 return target.gameObject.GetComponent<Pawn>();
 
-            // If matches[0] is a gate, it stays the seed and can still be returned, since only
-            // later entries are checked for being non-gates.
+            // If matches[0] is a gate, it stays the seed, but any non-gate replaces it, so it is
+            // returned only when no non-gate matches.
             case PawnSearchMode.PawnFirst:
                 // If a gate is presented, skip it.
                 for (int i = 0; i < matches.Count; i++)
@@ -728,7 +727,7 @@ public class Pawn_FriendlyBasic : Pawn
                     if (matches[i].gameObject.GetComponent<Pawn>().isGate == false)
                     {
                         float dis = Vector2.Distance(this.transform.position, matches[i].transform.position);
-                        if (dis < currentShortest)
+                        if (dis < currentShortest || target.gameObject.GetComponent<Pawn>().isGate)
                         {
                             target = matches[i];
                             currentShortest = dis;
@@ -870,11 +869,11 @@ public class Pawn_FriendlyBasic : Pawn
 
 
 
-                    // As above, a gate at matches[0] can still win as the seed.
+                    // As above, a gate at matches[0] wins as the seed only when no non-gate matches.
                     if (matches[i].gameObject.GetComponent<Pawn>().isGate == false)
                     {
                         float dis = Vector2.Distance(this.transform.position, matches[i].transform.position);
-                        if (dis > currentFurthest)
+                        if (dis > currentFurthest || target.gameObject.GetComponent<Pawn>().isGate)
                         {
                             target = matches[i];
                             currentFurthest = dis;

@@ -35,11 +35,22 @@ public class RuleTests : Game
         Assert.Equal(goal, searcher.FurtherestFriendlyPawn(Pawn.PawnSearchMode.NearestMixed));
         Assert.Equal(far, searcher.FurtherestFriendlyPawn(Pawn.PawnSearchMode.PawnOnly));
         Assert.Equal(goal, searcher.FurtherestFriendlyPawn(Pawn.PawnSearchMode.GateFirst));
+        Assert.Equal(far, searcher.FurtherestFriendlyPawn(Pawn.PawnSearchMode.PawnFirst));
+        searcher.transform.position = new Vector3(6.5f, -1, 0);
+        Assert.Equal(near, searcher.NearestFriendlyPawn(Pawn.PawnSearchMode.PawnFirst));
+        searcher.transform.position = new Vector3(4.5f, 0, 0);
 
         near.hasActed = true;
         Assert.Equal(far, searcher.NearestFriendlyPawn(Pawn.PawnSearchMode.PawnOnly));
         goal.hasActed = true;
         Assert.Null(searcher.NearestFriendlyPawn(Pawn.PawnSearchMode.GateOnly));
+
+        StartLevel();
+        Run("place 0 -4 2");
+        PawnAt(0).defaultSearchMode = Pawn.PawnSearchMode.GateOnly;
+        Run("play", "wait 2");
+        Assert.Equal(GameObject.Find("Goal").GetComponent<Goal>(), PawnAt(0).targetPawn);
+        Assert.Equal(0f, Object.FindObjectOfType<Football>().targetPos.y, 3);
     }
 
     [Fact]
