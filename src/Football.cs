@@ -145,6 +145,7 @@ public class Football : MonoBehaviour
     public void OnCaptured(Pawn pawn)
     {
         isControlled = true;
+        failTimer = 0;
         
         // The previous holder loses control before the new one takes over.
         if(ballController != null)

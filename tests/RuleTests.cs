@@ -180,9 +180,14 @@ public class RuleTests : Game
         Run("wait 3.5");
         Assert.Equal(GameController.GameState.Strategy, GameController.Instance.gameState);
 
-        ball.OnCaptured(Strategy.pawns[0].GetComponent<Pawn>());
         ball.StopMovement();
+        Run("wait 2");
+        ball.OnCaptured(Strategy.pawns[0].GetComponent<Pawn>());
         Run("wait 3.5");
+        Assert.Equal(GameController.GameState.Strategy, GameController.Instance.gameState);
+
+        ball.OnReleaseControl();
+        Run("wait 2");
         Assert.Equal(GameController.GameState.Strategy, GameController.Instance.gameState);
     }
 
