@@ -66,6 +66,11 @@ public class PawnDragView : MonoBehaviour
     }
     public void OnMouseDrag()
     {
+        // No temporary pawn means OnBeginDrag ignored this drag, so the rest of it is ignored too.
+        if (tempPawn == null)
+        {
+            return;
+        }
         // The cast drops the camera's z so the pawn stays on the 2D plane.
         tempPawn.transform.position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
         UIController.Instance.HidePawnInfo();
@@ -78,6 +83,10 @@ public class PawnDragView : MonoBehaviour
     }
     public void OnEndDrag()
     {
+        if (tempPawn == null)
+        {
+            return;
+        }
         StrategyController.Instance.placingPhase = StrategyController.PlacingPhase.Idle;
         UIController.Instance.ShowAvailablePawnPanel();
 

@@ -274,10 +274,12 @@ public class StrategyController : MonoBehaviour
                     newLink = true;
                     Instantiate(Resources.Load<GameObject>("Particles/OnLinkEffect"), nextController.potentialSource.transform);
                 }
-                if (nextController.lastPotentialPassee != nextController.potentialPassee && nextController.lastPotentialPassee == null)
+                // The passee link belongs to the source, since nextController has no passee yet.
+                Pawn_FriendlyBasic source = (Pawn_FriendlyBasic)nextController.potentialSource;
+                if (source.lastPotentialPassee != source.potentialPassee && source.lastPotentialPassee == null)
                 {
                     newLink = true;
-                    Instantiate(Resources.Load<GameObject>("Particles/OnLinkEffect"), nextController.potentialPassee.transform.position, Quaternion.identity);
+                    Instantiate(Resources.Load<GameObject>("Particles/OnLinkEffect"), source.potentialPassee.transform.position, Quaternion.identity);
                 }
                 if (newLink)
                 {

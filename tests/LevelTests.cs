@@ -53,9 +53,23 @@ public class LevelTests : Game
         Assert.Equal(new Vector3(-2.5f, 0, 0), PawnAt(1).transform.position);
         Assert.Equal(new[] { "Dribbler", "Phantom" }, UIController.Instance.pawndrags.Select(d => d.GetComponent<PawnDragView>().data.pname));
         Assert.Equal(PawnAt(1), PawnAt(0).potentialPassee);
-        Assert.Equal(2, Count("OnLinkEffect(Clone)"));
+        Assert.Equal(3, Count("OnLinkEffect(Clone)"));
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "Stone 06");
         Assert.True(GameObject.Find("DottedLine").transform.childCount > 0);
+
+        PawnInfoView moving = PawnAt(1).infoView.GetComponent<PawnInfoView>();
+        PawnDragView card = UIController.Instance.pawndrags[0].GetComponent<PawnDragView>();
+        moving.OnBeginDrag();
+        card.OnBeginDrag();
+        Engine.Frame();
+        card.OnMouseDrag();
+        moving.OnMouseDrag();
+        card.OnEndDrag();
+        Assert.Equal(StrategyController.PlacingPhase.SettingPositon, Strategy.placingPhase);
+        Engine.Frame();
+        moving.OnEndDrag();
+        Assert.Equal(2, Strategy.pawns.Count);
+        Assert.Equal(StrategyController.PlacingPhase.Idle, Strategy.placingPhase);
 
         Color before = UIController.Instance.playButton.GetComponent<Image>().color;
         Run("place 0 1 0", "place 0 4.5 0", "wait 0.3");
