@@ -18,11 +18,13 @@ public class CircleVisualRange : MonoBehaviour
 
     public void DrawRange(float r)
     {
+        Destroy(GetComponent<MeshFilter>().mesh);
         GetComponent<MeshFilter>().mesh = GenerateCircle(r, 12);
     }
 
     public void ClearRange()
     {
+        Destroy(GetComponent<MeshFilter>().mesh);
         GetComponent<MeshFilter>().mesh = null;
     }
 

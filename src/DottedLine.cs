@@ -136,6 +136,7 @@ public class DottedLine : MonoBehaviour
     public void DrawDottedLine(Vector2 start, Vector2 end, bool f1, bool f2)
     {
         DestroyAllDots();
+        positions.Clear();
         Vector2 point = start;
         Vector2 direction = (end - start).normalized;
 
