@@ -193,20 +193,20 @@ public class DottedLine : MonoBehaviour
         {
             // Blocked passes use big arrows, the last point of a free pass uses an arrow, all
             // other points use plain dots.
-            int did = 0;
+            int type = 0;
             if (canpass == false)
             {
-                did = 2;
+                type = 2;
             }
             else
             {
                 if (positions.IndexOf(item) == positions.Count - 1)
                 {
-                    did = 1;
+                    type = 1;
                 }
             }
 
-            GameObject tempObj = GetOneDot(a, did, positions.IndexOf(item));
+            GameObject tempObj = GetOneDot(a, type, positions.IndexOf(item));
 
             if (tempObj != null)
             {

@@ -10,7 +10,7 @@ public class MainMenuScene : MonoBehaviour
     /// <summary>
     /// Tracks whether the credit panel is out, since ToggleCredit flips between the two positions.
     /// </summary>
-    private bool toggleC = false;
+    private bool isCreditShown = false;
 
     private float enableTimer;
     // Start is called before the first frame update
@@ -50,15 +50,15 @@ public class MainMenuScene : MonoBehaviour
 
     public void ToggleCredit()
     {
-        if (toggleC == false)
+        if (isCreditShown == false)
         {
             ShowCredit();
-            toggleC = true;
+            isCreditShown = true;
         }
         else
         {
             CloseCredit();
-            toggleC = false;
+            isCreditShown = false;
         }
     }
 

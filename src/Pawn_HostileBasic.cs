@@ -285,20 +285,20 @@ public class Pawn_HostileBasic : Pawn
         {
             if (hasTarget)
             {
-                float travelled = Vector2.Distance(transform.position, targetPos);
+                float distanceLeft = Vector2.Distance(transform.position, targetPos);
                 // t is the progress fraction fed into the curve, 0 at the start to 1 on arrival;
                 // it divides by distanceToTarget, which the check above keeps above zero.
-                float t = curves.curve_PawnMovement.Evaluate((distanceToTarget - travelled) / distanceToTarget);
+                float t = curves.curve_PawnMovement.Evaluate((distanceToTarget - distanceLeft) / distanceToTarget);
 
                 // The distance left is clamped to 0.3..2 before the speed curve is sampled, so
                 // very short or long moves share the end values.
-                animSpeedFactor = curves.curve_PawnAnimSpeedFactor.Evaluate(Mathf.Clamp(travelled,0.3f,2));
+                animSpeedFactor = curves.curve_PawnAnimSpeedFactor.Evaluate(Mathf.Clamp(distanceLeft,0.3f,2));
 
                 transform.position = Vector2.MoveTowards(transform.position, targetPos, speed * Time.deltaTime * t);
                 
                 // Snaps to the target within 0.01 so movement always ends even if the curve is
                 // near zero.
-                if (travelled < 0.01f)
+                if (distanceLeft < 0.01f)
                 {
                     transform.position = targetPos;
                     StopMovement();
@@ -312,19 +312,19 @@ public class Pawn_HostileBasic : Pawn
         {
             if (hasTarget_SpriteMov)
             {
-                float travelled = Vector2.Distance(transform.Find("Sprite").position, targetPos_SpriteMov);
+                float distanceLeft = Vector2.Distance(transform.Find("Sprite").position, targetPos_SpriteMov);
                 // Clamped so the progress fraction stays within 0..1 when the sprite starts beyond
                 // the planned distance.
-                travelled = Mathf.Clamp(travelled, 0f, distanceToTarget_SpriteMov);
-                float t = curves.curve_PawnMovement.Evaluate((distanceToTarget_SpriteMov - travelled) / distanceToTarget_SpriteMov);
+                distanceLeft = Mathf.Clamp(distanceLeft, 0f, distanceToTarget_SpriteMov);
+                float t = curves.curve_PawnMovement.Evaluate((distanceToTarget_SpriteMov - distanceLeft) / distanceToTarget_SpriteMov);
 
-                animSpeedFactor_SpriteMov = curves.curve_PawnAnimSpeedFactor.Evaluate(Mathf.Clamp(travelled, 0.3f, 2));
+                animSpeedFactor_SpriteMov = curves.curve_PawnAnimSpeedFactor.Evaluate(Mathf.Clamp(distanceLeft, 0.3f, 2));
 
                 transform.Find("Sprite").position = Vector2.MoveTowards(transform.Find("Sprite").position, targetPos_SpriteMov, speed * Time.deltaTime * t);
                 // The shadow is kept under the sprite every frame.
                 transform.Find("Shadow").position = transform.Find("Sprite").position;
 
-                if (travelled < 0.01f)
+                if (distanceLeft < 0.01f)
                 {
                     transform.Find("Sprite").position = targetPos_SpriteMov;
                     StopSpriteMovement();

@@ -35,21 +35,21 @@ public class SortingOrder : MonoBehaviour
         foreach (GameObject obj in objectToSort)
         {
             // get all sprite renderers from this object including children components
-            SpriteRenderer[] go = obj.GetComponentsInChildren<SpriteRenderer>();
+            SpriteRenderer[] renderers = obj.GetComponentsInChildren<SpriteRenderer>();
             // Pawns sort by their child "Sprite" position, which must exist, and everything else
             // by its root. Lower y draws in front: y 1.23 gives order -12, y -0.5 gives 5.
             if (obj.tag == "Pawn")
             {
-                foreach (SpriteRenderer g in go)
+                foreach (SpriteRenderer spriteRenderer in renderers)
                 {
-                    g.sortingOrder = -Mathf.RoundToInt(obj.transform.Find("Sprite").position.y * 10);
+                    spriteRenderer.sortingOrder = -Mathf.RoundToInt(obj.transform.Find("Sprite").position.y * 10);
                 }
             }
             else
             {
-                foreach (SpriteRenderer g in go)
+                foreach (SpriteRenderer spriteRenderer in renderers)
                 {
-                    g.sortingOrder = -Mathf.RoundToInt(obj.transform.position.y * 10);
+                    spriteRenderer.sortingOrder = -Mathf.RoundToInt(obj.transform.position.y * 10);
                 }
             }
         }
