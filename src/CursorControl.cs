@@ -17,7 +17,7 @@ public class CursorControl : MonoBehaviour
 
     void Update()
     {
-        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition); ;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // Z is forced to 0 so the cursor lies on the 2D plane instead of at the camera's depth.
         cursor.transform.position = new Vector3(mousePos.x, mousePos.y, 0);
     }

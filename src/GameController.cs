@@ -122,7 +122,7 @@ public class GameController : MonoBehaviour
         {
             // Prepare has no logic branch, so pawns stop acting; movement already in progress
             // still runs to its target.
-            pawn.GetComponent<Pawn>().state = Pawn.PawnState.Prepare;
+            pawn.state = Pawn.PawnState.Prepare;
         }
     }
 

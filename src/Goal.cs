@@ -33,7 +33,6 @@ public class Goal : Pawn
     {
         if (collision.gameObject.tag == "Ball")
         {
-            GameObject ball = collision.gameObject;
             GameController.Instance.GameWin();
             // Slow motion at 0.2 speed for the goal moment.
             Time.timeScale = 0.2f;

@@ -133,9 +133,6 @@ public class Pawn : MonoBehaviour
             // 0.75.
             float movementFactor = curves.curve_PawnMovement.Evaluate((distanceToTarget - RemainingDist) / distanceToTarget);
 
-            // Computed but unused; the clamp keeps the curve input within 0.1 to 2.
-            float animationFactor = curves.curve_PawnAnimSpeedFactor.Evaluate(Mathf.Clamp(RemainingDist, 0.1f, 2f));
-
             transform.position = Vector2.MoveTowards(transform.position, targetPos, speed * Time.deltaTime * movementFactor);
 
             // Snaps onto the target once within 0.01 so the eased step cannot stall just short of

@@ -300,11 +300,9 @@ public class Pawn_FriendlyBasic : Pawn
                 state = PawnState.Idle;
 
                 // go to the farway of dribble pos
-                Vector2 direction;
                 // Carry on past the dribble point along the line from it toward where the pawn now
                 // stands, 1 to 2 units out.
-                Vector2 dir = (Vector2)transform.position - dribblePos;
-                direction = dir.normalized;
+                Vector2 direction = ((Vector2)transform.position - dribblePos).normalized;
 
                 Vector2 newStop = dribblePos + direction * UnityEngine.Random.Range(1f, 2f);
 
@@ -449,8 +447,7 @@ public class Pawn_FriendlyBasic : Pawn
             football.OnReleaseControl();
 
             // Create kinetic information.
-            Vector2 dir = basePos - (Vector2)this.transform.position;
-            direction = dir.normalized;
+            direction = (basePos - (Vector2)this.transform.position).normalized;
 
 
             // Check the target type to decide what animation to run
@@ -489,13 +486,10 @@ public class Pawn_FriendlyBasic : Pawn
         else
         {
             GameObject goal = GameObject.FindGameObjectWithTag("Goal");
-            float distance = Vector2.Distance(goal.transform.position, ball.transform.position);
             Vector3 diff = goal.transform.position - ball.transform.position;
             // With nothing in range the ball travels exactly shoot_Range toward the goal, so it
             // may stop short of it.
             Vector2 dest = shoot_Range * (diff.normalized) + ball.transform.position;
-            // distance is recomputed but not read afterwards.
-            distance = Vector2.Distance(dest, ball.transform.position);
             Football football = ball.GetComponent<Football>();
 
 
@@ -504,8 +498,7 @@ public class Pawn_FriendlyBasic : Pawn
 
             // Create kinetic information.
 
-            Vector2 dir = dest - (Vector2)this.transform.position;
-            direction = dir.normalized;
+            direction = (dest - (Vector2)this.transform.position).normalized;
 
             Instantiate<GameObject>(Resources.Load<GameObject>("Particles/BallBurstTrail"), ball.transform).GetComponent<ParticleSystem>().Play();
 

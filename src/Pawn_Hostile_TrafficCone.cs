@@ -84,7 +84,7 @@ public class Pawn_Hostile_TrafficCone : Pawn_HostileBasic
                     {
                         // Pulls the ball's destination 70% of the way toward the cone, e.g. target
                         // (10,0) with cone at (0,0) becomes (3,0).
-                        ball.targetPos = Vector2.Lerp(ball.targetPos,(Vector2)transform.position,0.7f);
+                        ball.targetPos = Vector2.Lerp(ball.targetPos,transform.position,0.7f);
                         // Layer 1, normalized time 0, restarts the slowed animation even when it
                         // is already playing.
                         ball.GetComponentInChildren<Animator>().Play("OnSlowed", 1, 0);

@@ -72,7 +72,7 @@ public class StrategyController : MonoBehaviour
                 Vector3 startPos = driller.transform.position;
                 Vector3 endPos = tarcontroller_comp.transform.position;
                 // Both calls differ only in the last argument, which marks a dribble segment.
-                if (driller.GetComponent<Pawn_FriendlyBasic>().canDribble)
+                if (driller.canDribble)
                 {
                     DottedLine.Instance.AddDottedLine(startPos, endPos, true, false, shootFlag, true);
                 }
@@ -206,7 +206,6 @@ public class StrategyController : MonoBehaviour
         if (pawns.Count > 1)
         {
             List<Pawn_FriendlyBasic> playerpawns = new List<Pawn_FriendlyBasic>();
-            List<Pawn_FriendlyBasic> processed = new List<Pawn_FriendlyBasic>();
             for (int i = 0; i < pawns.Count; i++)
             {
                 if (pawns[i].GetComponent<Pawn_FriendlyBasic>() != null)
@@ -225,7 +224,6 @@ public class StrategyController : MonoBehaviour
             }
             var nextController = playerpawns[0];
             print(nextController.name + " is the ball controller!");
-            processed.Add(nextController);
             playerpawns.Remove(nextController);
 
 
@@ -262,7 +260,6 @@ public class StrategyController : MonoBehaviour
                 chosenfriend.potentialSource = nextController;
 
                 nextController = chosenfriend;
-                processed.Add(chosenfriend);
                 playerpawns.Remove(chosenfriend);
                 print("The next ball controller is " + chosenfriend.name);
 
